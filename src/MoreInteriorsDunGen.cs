@@ -3,10 +3,8 @@ using BepInEx.Configuration;
 using BepInEx.Logging;
 using DunGen;
 using DunGen.Graph;
-using DunGen.Adapters;
 using HarmonyLib;
 using UnityEngine;
-using UnityEngine.AI;
 using LethalLevelLoader;
 using System.IO;
 using System.Linq;
@@ -47,12 +45,11 @@ namespace MoreInteriorsDunGen
             mls = BepInEx.Logging.Logger.CreateLogSource("MoreInteriorsDunGen");
 
             string assemblyLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            // AssetBundle.LoadFromFile returns null when the file is missing or unreadable; the
-            // log below still runs, but the next LoadAsset call is reached either way.
             BunkerAssets = AssetBundle.LoadFromFile(Path.Combine(assemblyLocation, "moreinterior_dungen"));
             if (BunkerAssets == null)
             {
                 mls.LogError("Failed to load Bunker Dungeon assets.");
+                return;
             }
             else
                 mls.LogInfo("Bunker Assets was loaded");
