@@ -94,17 +94,13 @@ namespace MoreInteriorsDunGen
             // raw string, so moon names keep their original case.
             string dungeonMoons = configMoons.Value.ToLower();
 
-            // "all" is not an else-if like the rest, so it also reaches the final else and the
-            // whole string "all" is added as a manual planet name.
             if (dungeonMoons == "all")
             {
                 BunkerWithContent.manualContentSourceNameReferenceList.Add(new StringWithRarity("Lethal Company", dungeonOverrideRarity));
                 BunkerWithContent.dynamicLevelTagsList.Add(new StringWithRarity("Custom", dungeonOverrideRarity));
                 mls.LogInfo("Registered Bunker dungeon for all moons.");
             }
-            else
-                mls.LogInfo("Registered Moons was called");
-            if (dungeonMoons == "vanilla")
+            else if (dungeonMoons == "vanilla")
             {
                 BunkerWithContent.manualContentSourceNameReferenceList.Add(new StringWithRarity("Lethal Company", dungeonOverrideRarity));
                 mls.LogInfo("Registered Bunker dungeon for all vanilla moons.");

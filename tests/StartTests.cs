@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LethalLevelLoader;
@@ -6,9 +7,9 @@ using Xunit;
 
 public class StartTests
 {
-    private static string[] Entries(ExtendedDungeonFlow flow)
+    private static string Entries(List<StringWithRarity> entries)
     {
-        return flow.manualPlanetNameReferenceList.Select(entry => $"{entry.Name}:{entry.Rarity}").ToArray();
+        return string.Join(",", entries.Select(entry => $"{entry.Name}:{entry.Rarity}"));
     }
 
     [Fact]
@@ -22,7 +23,7 @@ public class StartTests
         Assert.Contains("BunkerGuaranteed = false", settings);
         ExtendedDungeonFlow flow = Assert.Single(AssetBundleLoader.RegisteredDungeonFlows);
         Assert.Equal("bunkerflow", flow.dungeonFlow.name);
-        Assert.Equal(new[] { "OffenseLevel:150", "MarchLevel:150" }, Entries(flow));
+        Assert.Equal("OffenseLevel:150,MarchLevel:150", Entries(flow.manualPlanetNameReferenceList));
         Assert.Contains("successfully loaded", log);
     }
 
@@ -33,7 +34,7 @@ public class StartTests
 
         Host.Start("BunkerRarity = 40");
 
-        Assert.Equal(new[] { "OffenseLevel:40", "MarchLevel:40" }, Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows)));
+        Assert.Equal("OffenseLevel:40,MarchLevel:40", Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows).manualPlanetNameReferenceList));
     }
 
     [Fact]
@@ -52,5 +53,31 @@ public class StartTests
         {
             File.Move(bundle + ".away", bundle);
         }
+    }
+
+    // A preset is used alone: it registers its group and no moon name, whatever its case.
+    [Theory]
+    [InlineData("All", "Lethal Company:7", "Custom:7", "")]
+    [InlineData("Vanilla", "Lethal Company:7", "", "")]
+    [InlineData("MODDED", "", "Custom:7", "")]
+    [InlineData("Paid", "", "", "1-9999:7")]
+    [InlineData("free", "", "", "0-0:7")]
+    public void PresetRegistersTheBunkerForItsGroup(string moons, string contentSources, string levelTags, string routePrices)
+    {
+        Host.Start("BunkerRarity = 7", "BunkerMoonsList = " + moons);
+
+        ExtendedDungeonFlow flow = Assert.Single(AssetBundleLoader.RegisteredDungeonFlows);
+        Assert.Empty(flow.manualPlanetNameReferenceList);
+        Assert.Equal(contentSources, Entries(flow.manualContentSourceNameReferenceList));
+        Assert.Equal(levelTags, Entries(flow.dynamicLevelTagsList));
+        Assert.Equal(routePrices, string.Join(",", flow.dynamicRoutePricesList.Select(price => $"{price.Range.x}-{price.Range.y}:{price.Rarity}")));
+    }
+
+    [Fact]
+    public void GuaranteedBunkerIsRegisteredWithTheWeight99999()
+    {
+        Host.Start("BunkerGuaranteed = true");
+
+        Assert.Equal("OffenseLevel:99999,MarchLevel:99999", Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows).manualPlanetNameReferenceList));
     }
 }
