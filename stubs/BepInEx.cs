@@ -11,7 +11,6 @@ using UnityEngine;
 
 namespace BepInEx
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
         public BepInPlugin(string GUID, string Name, string Version)
@@ -22,7 +21,6 @@ namespace BepInEx
         public string GUID { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class BepInDependency : Attribute
     {
         public enum DependencyFlags
@@ -52,8 +50,8 @@ namespace BepInEx.Configuration
     public class ConfigFile
     {
         private readonly string configPath;
-        private readonly Dictionary<(string Section, string Key), string> values = new Dictionary<(string, string), string>();
-        private readonly List<(string Section, string Key)> boundEntries = new List<(string, string)>();
+        private readonly Dictionary<(string Section, string Key), string> values = new();
+        private readonly List<(string Section, string Key)> boundEntries = new();
 
         // Reads the file when it exists: [Section] headers and "Key = Value" lines.
         public ConfigFile(string configPath)
@@ -113,42 +111,17 @@ namespace BepInEx.Configuration
         }
     }
 
-    public class ConfigEntry<T>
-    {
-        public ConfigEntry(T value)
-        {
-            Value = value;
-        }
+    public record ConfigEntry<T>(T Value);
 
-        public T Value { get; }
-    }
-
-    public class ConfigDescription
-    {
-        public ConfigDescription(string description, AcceptableValueBase acceptableValues = null)
-        {
-            AcceptableValues = acceptableValues;
-        }
-
-        public AcceptableValueBase AcceptableValues { get; }
-    }
+    public record ConfigDescription(string Description, AcceptableValueBase AcceptableValues = null);
 
     public abstract class AcceptableValueBase
     {
         public abstract object Clamp(object value);
     }
 
-    public class AcceptableValueRange<T> : AcceptableValueBase where T : IComparable
+    public class AcceptableValueRange<T>(T minValue, T maxValue) : AcceptableValueBase where T : IComparable
     {
-        private readonly T minValue;
-        private readonly T maxValue;
-
-        public AcceptableValueRange(T minValue, T maxValue)
-        {
-            this.minValue = minValue;
-            this.maxValue = maxValue;
-        }
-
         public override object Clamp(object value)
         {
             return minValue.CompareTo(value) > 0 ? minValue : maxValue.CompareTo(value) < 0 ? maxValue : value;
@@ -167,15 +140,8 @@ namespace BepInEx.Logging
     }
 
     // Writes each line to the console as "[Level  :Source] text".
-    public class ManualLogSource
+    public class ManualLogSource(string sourceName)
     {
-        private readonly string sourceName;
-
-        public ManualLogSource(string sourceName)
-        {
-            this.sourceName = sourceName;
-        }
-
         public void LogInfo(object data) => Log("Info", data);
 
         public void LogWarning(object data) => Log("Warning", data);

@@ -19,7 +19,7 @@ public class RoundManager : MonoBehaviour
 
 public class SelectableLevel : ScriptableObject
 {
-    public List<SpawnableItemWithRarity> spawnableScrap = new List<SpawnableItemWithRarity>();
+    public List<SpawnableItemWithRarity> spawnableScrap = new();
 }
 
 public class SpawnableItemWithRarity
@@ -30,7 +30,7 @@ public class SpawnableItemWithRarity
 public class Item : ScriptableObject
 {
     public string itemName;
-    public List<ItemGroup> spawnPositionTypes = new List<ItemGroup>();
+    public List<ItemGroup> spawnPositionTypes = new();
 }
 
 public class ItemGroup : ScriptableObject
@@ -46,7 +46,7 @@ namespace DunGen
 {
     public class RuntimeDungeon : MonoBehaviour
     {
-        public DungeonGenerator Generator = new DungeonGenerator();
+        public DungeonGenerator Generator = new();
     }
 
     public class DungeonGenerator

@@ -10,42 +10,22 @@ namespace LethalLevelLoader
     {
         public DungeonFlow dungeonFlow;
         public int dungeonDefaultRarity;
-        public List<StringWithRarity> manualPlanetNameReferenceList = new List<StringWithRarity>();
-        public List<StringWithRarity> manualContentSourceNameReferenceList = new List<StringWithRarity>();
-        public List<StringWithRarity> dynamicLevelTagsList = new List<StringWithRarity>();
-        public List<Vector2WithRarity> dynamicRoutePricesList = new List<Vector2WithRarity>();
+        public List<StringWithRarity> manualPlanetNameReferenceList = new();
+        public List<StringWithRarity> manualContentSourceNameReferenceList = new();
+        public List<StringWithRarity> dynamicLevelTagsList = new();
+        public List<Vector2WithRarity> dynamicRoutePricesList = new();
         public float dungeonSizeMin;
         public float dungeonSizeMax;
         public float dungeonSizeLerpPercentage;
     }
 
-    public class StringWithRarity
-    {
-        public StringWithRarity(string name, int rarity)
-        {
-            Name = name;
-            Rarity = rarity;
-        }
+    public record StringWithRarity(string Name, int Rarity);
 
-        public string Name { get; }
-        public int Rarity { get; }
-    }
-
-    public class Vector2WithRarity
-    {
-        public Vector2WithRarity(Vector2 range, int rarity)
-        {
-            Range = range;
-            Rarity = rarity;
-        }
-
-        public Vector2 Range { get; }
-        public int Rarity { get; }
-    }
+    public record Vector2WithRarity(Vector2 Range, int Rarity);
 
     public static class AssetBundleLoader
     {
-        public static readonly List<ExtendedDungeonFlow> RegisteredDungeonFlows = new List<ExtendedDungeonFlow>();
+        public static readonly List<ExtendedDungeonFlow> RegisteredDungeonFlows = new();
 
         public static void RegisterExtendedDungeonFlow(ExtendedDungeonFlow extendedDungeonFlow)
         {

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static readonly List<Object> liveObjects = new List<Object>();
+        private static readonly List<Object> liveObjects = new();
 
         public string name;
 

@@ -13,9 +13,8 @@ public static class Host
 {
     public const string ConfigPath = "BepInEx/config/MoreInteriors.cfg";
 
-    // Adds the plug-in as the mod loader does, after writing the given settings lines under
-    // [General] into its settings file (with none, the file is removed: a first start), and
-    // returns what it logged. Earlier patches are taken back, so the prefix runs once a round.
+    // Writes the settings lines under [General] (none: a first start), adds the plug-in as the
+    // mod loader does and returns its log. Earlier patches go, so the prefix runs once a round.
     public static string Start(params string[] settings)
     {
         if (settings.Length > 0)

@@ -12,6 +12,11 @@ public class StartTests
         return string.Join(",", entries.Select(entry => $"{entry.Name}:{entry.Rarity}"));
     }
 
+    private static string Moons()
+    {
+        return Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows).manualPlanetNameReferenceList);
+    }
+
     [Fact]
     public void FirstStartWritesTheSettingsAndRegistersTheBunker()
     {
@@ -21,9 +26,8 @@ public class StartTests
         Assert.Contains("BunkerRarity = 150", settings);
         Assert.Contains("BunkerMoonsList = OffenseLevel,MarchLevel", settings);
         Assert.Contains("BunkerGuaranteed = false", settings);
-        ExtendedDungeonFlow flow = Assert.Single(AssetBundleLoader.RegisteredDungeonFlows);
-        Assert.Equal("bunkerflow", flow.dungeonFlow.name);
-        Assert.Equal("OffenseLevel:150,MarchLevel:150", Entries(flow.manualPlanetNameReferenceList));
+        Assert.Equal("bunkerflow", AssetBundleLoader.RegisteredDungeonFlows[0].dungeonFlow.name);
+        Assert.Equal("OffenseLevel:150,MarchLevel:150", Moons());
         Assert.Contains("successfully loaded", log);
     }
 
@@ -34,7 +38,7 @@ public class StartTests
 
         Host.Start("BunkerRarity = 40");
 
-        Assert.Equal("OffenseLevel:40,MarchLevel:40", Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows).manualPlanetNameReferenceList));
+        Assert.Equal("OffenseLevel:40,MarchLevel:40", Moons());
     }
 
     [Fact]
@@ -78,6 +82,6 @@ public class StartTests
     {
         Host.Start("BunkerGuaranteed = true");
 
-        Assert.Equal("OffenseLevel:99999,MarchLevel:99999", Entries(Assert.Single(AssetBundleLoader.RegisteredDungeonFlows).manualPlanetNameReferenceList));
+        Assert.Equal("OffenseLevel:99999,MarchLevel:99999", Moons());
     }
 }
